@@ -419,7 +419,8 @@ namespace BrareMex.Syslog.SyslogWin
     /// 1) The user key (HKEY_CURRENT_USER\Software\Priroza\SyslogWin)
     /// 2) The local machine key (HKEY_LOCAL_MACHINE\SOFTWARE\Priroza\SyslogWin)
     /// 3) The 32 bit local machine key (HKEY_LOCAL_MACHINE\SOFTWARE\Wow6432Node\Priroza\SyslogWin)
-    /// The first of these keys that exists is used; otherwise the default value is returned.
+    /// The user key is used when it holds the entry, else the first of the machine keys that exists;
+    /// otherwise the default value is returned.
     /// </summary>
     /// <param name="sRegKeyName"></param>
     /// <param name="defaultvalue"></param>
@@ -442,7 +443,7 @@ namespace BrareMex.Syslog.SyslogWin
             if (oTemp.ToString().CompareTo("1") == 0) return true;
             return defaultvalue;
           }
-          return (oTemp);
+          if (oTemp != null) return (oTemp);
         }
 
         if (key == null || oTemp == null)
@@ -492,7 +493,14 @@ namespace BrareMex.Syslog.SyslogWin
       return (defaultvalue);
     }
 
-    internal void Load() {
+    internal void Load()
+    {
+      m_dicSettings.Clear();
+      m_bLoaded = true;
+      if (SettingsLoaded != null)
+      {
+        SettingsLoaded(this, new System.Configuration.SettingsLoadedEventArgs(null));
+      }
     }
 
     internal void Save()
