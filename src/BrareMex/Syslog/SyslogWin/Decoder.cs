@@ -53,6 +53,8 @@ namespace BrareMex.Syslog.SyslogWin
                     error = 1;
                     return str;
                 }
+                // The location is in the low nibble of octet 3.
+                int location = ba[idx] & 15;
                 // Bit 8 clear means an extension octet follows the first byte, so skip one byte.
                 // The cause byte is then always read at idx + 1.
                 if ((ba[idx] & 0x80) == 0)
@@ -343,11 +345,10 @@ namespace BrareMex.Syslog.SyslogWin
                         }
                 }
                 // Normal call clearing never gets a location. Other causes get one only when bits
-                // 2 to 4 of the same byte are non-zero; a value with none of the listed low
-                // nibbles appends nothing.
-                if (((ba[idx + 1] & 0x7f) != 0x10) && ((ba[idx + 1] & 14) != 0))
+                // 2 to 4 of the location are non-zero; a location not listed appends nothing.
+                if (((ba[idx + 1] & 0x7f) != 0x10) && ((location & 14) != 0))
                 {
-                    switch ((ba[idx + 1] & 15))
+                    switch (location)
                     {
                         case 2:
                             {
@@ -588,7 +589,7 @@ namespace BrareMex.Syslog.SyslogWin
 
         /// <summary>
         /// Single-octet elements: the high nibble is the identifier and the low nibble the value.
-        /// For shift, bit 4 selects locking and bits 1 to 3 give the codeset.
+        /// For shift, bit 4 clear selects locking and bits 1 to 3 give the codeset.
         /// </summary>
         private string SingleByteIE(byte b)
         {
@@ -598,7 +599,7 @@ namespace BrareMex.Syslog.SyslogWin
                     return "Reserved";
 
                 case 0x90:
-                    if ((b & 8) == 8)
+                    if ((b & 8) == 0)
                     {
                         return string.Format("Locking Shift to Codeset {0:d}", b & 7);
                     }
@@ -612,7 +613,11 @@ namespace BrareMex.Syslog.SyslogWin
                     return "Sending Complete";
 
                 case 0xb0:
-                    return "Congestion level: Receiver no Ready";
+                    if ((b & 15) == 15)
+                    {
+                        return "Congestion level: Receiver no Ready";
+                    }
+                    return "Congestion level: Receiver Ready";
 
                 case 0xd0:
                     return "Repeat Indicator (not for ETSI)";
@@ -962,10 +967,10 @@ namespace BrareMex.Syslog.SyslogWin
             // byte (3 characters each). For example, with length 2 and offset 15 the elements
             // start at character 15 + 6 + 6 = 27.
             string str2 = st.Substring(((num6 * 3) + num5) + 6);
-            byte[] buffer = new byte[str2.Length / 3];
-            // Stops at Length - 2 so that a final pair with no trailing space is still parsed
-            // once; a trailing partial character is ignored.
-            for (num3 = 0; num3 < (str2.Length - 2); num3 += 3)
+            byte[] buffer = new byte[(str2.Length + 1) / 3];
+            // Stops at Length - 1 so that a final pair with no trailing space is still parsed; a
+            // trailing partial character is ignored.
+            for (num3 = 0; num3 < (str2.Length - 1); num3 += 3)
             {
                 buffer[num4++] = byte.Parse(str2.Substring(num3, 2), NumberStyles.HexNumber);
             }

@@ -43,7 +43,7 @@ namespace BrareMex.Syslog.SyslogWin
         /// <summary>
         /// Returns the payload length on success or -1 on a write error; a failure can leave a
         /// partial record in the file. rx frames are stored with origin 0 and transmitted frames
-        /// with origin 1. channel is kept in the header struct but not written.
+        /// with origin 1.
         /// </summary>
         public int dump(int channel, ulong secs, int usecs, bool rx, int len, byte[] buf)
         {
@@ -109,8 +109,8 @@ namespace BrareMex.Syslog.SyslogWin
         }
 
         /// <summary>
-        /// Big-endian layout: 3 bytes of microseconds, a zero byte, 4 bytes of seconds, a zero
-        /// byte, the origin, and 2 bytes of size. Seconds are cut to 32 bits and size to 16 bits,
+        /// Big-endian layout: 3 bytes of microseconds, a zero byte, 4 bytes of seconds, the
+        /// channel, the origin, and 2 bytes of size. Seconds are cut to 32 bits and size to 16 bits,
         /// so for example a size of 0x10005 is stored as 5.
         /// </summary>
         private int writeHeader(header header)
@@ -125,7 +125,7 @@ namespace BrareMex.Syslog.SyslogWin
             buf[5] = (byte) ((secs & 0xff0000) >> 0x10);
             buf[6] = (byte) ((secs & 0xff00) >> 8);
             buf[7] = (byte) (secs & 0xff);
-            buf[8] = 0;
+            buf[8] = (byte) header.channel;
             buf[9] = (byte) header.origin;
             buf[10] = (byte) (((uint) (header.size & 0xff00)) >> 8);
             buf[11] = (byte) (header.size & 0xff);
