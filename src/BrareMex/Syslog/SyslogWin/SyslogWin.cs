@@ -295,17 +295,21 @@ namespace BrareMex.Syslog.SyslogWin {
     }
 
     private void showDetails() {
-      this.textBoxDetails.Text = this.detailsLine == null ? "" : this.decode(this.detailsLine.value);
+      this.textBoxDetails.Text = this.detailsLine == null ? "" : decode(this.detailsLine.value);
     }
 
-    internal string decode(string value) {
+    internal static string decode(string value) {
       StringBuilder text = new StringBuilder();
       Match frame = frameRegex.Match(value);
       if (Program.g_Settings.DecodeQ931 && frame.Success) {
         Decoder decoder = new Decoder();
         string decoded = decoder.Decode(frame.Value);
         text.AppendLine(decoded);
-        foreach (string element in decoder.ShowDecoded(frame.Value, decoded.StartsWith("UI"))) text.AppendLine(element);
+        try {
+          foreach (string element in decoder.ShowDecoded(frame.Value, decoded.StartsWith("UI"))) text.AppendLine(element);
+        } catch (ArgumentOutOfRangeException) {
+          // ShowDecoded reads past a frame that ends with its message type: it has no elements.
+        }
       }
       int start = value.IndexOf('{');
       int end = value.LastIndexOf('}');
