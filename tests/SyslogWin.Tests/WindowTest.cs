@@ -3,6 +3,7 @@ using System.Collections.Generic;
 using System.Diagnostics;
 using System.IO;
 using System.Linq;
+using System.Reflection;
 using System.Threading;
 using System.Windows.Forms;
 using Microsoft.Win32;
@@ -44,6 +45,34 @@ namespace BrareMex.Syslog.SyslogWin.Tests {
 
     protected static string[] Values(ListBox listBox) {
       return listBox.Items.Cast<line>().Select(l => l.value).ToArray();
+    }
+
+    /// <summary>
+    /// Types the pattern into the search box and presses Enter.
+    /// </summary>
+    protected static void Search(SyslogWin window, string pattern) {
+      window.comboBoxSearch.Text = pattern;
+      Raise(window.comboBoxSearch.ComboBox, "OnKeyDown", new KeyEventArgs(Keys.Enter));
+    }
+
+    protected static void Raise(Control control, string method, EventArgs e) {
+      typeof(Control).GetMethod(method, BindingFlags.Instance | BindingFlags.NonPublic).Invoke(control, new object[] { e });
+    }
+
+    /// <summary>
+    /// The item with this text on the window's menu or tool strip, at any depth.
+    /// </summary>
+    protected static ToolStripItem Item(SyslogWin window, string text) {
+      return window.Controls.OfType<ToolStrip>().SelectMany(strip => Items(strip.Items)).First(item => item.Text == text);
+    }
+
+    protected static IEnumerable<ToolStripItem> Items(ToolStripItemCollection items) {
+      foreach (ToolStripItem item in items) {
+        yield return item;
+        ToolStripDropDownItem dropDown = item as ToolStripDropDownItem;
+        if (dropDown == null) continue;
+        foreach (ToolStripItem child in Items(dropDown.DropDownItems)) yield return child;
+      }
     }
 
     public void Dispose() {
