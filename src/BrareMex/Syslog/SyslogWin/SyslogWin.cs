@@ -362,8 +362,9 @@ namespace BrareMex.Syslog.SyslogWin {
 
     private void applyFont() {
       Font font = new Font(Program.g_Settings.fontFamily, Program.g_Settings.fontSize);
-      this.listBoxAll.Font = this.listBoxMatches.Font = font;
+      // The item height first: a new font repaints the list at once.
       this.listBoxAll.ItemHeight = this.listBoxMatches.ItemHeight = font.Height;
+      this.listBoxAll.Font = this.listBoxMatches.Font = font;
     }
 
     private void caseSensitiveToolStripMenuItem_Click(object sender, EventArgs e) {
