@@ -43,9 +43,9 @@ namespace BrareMex.Syslog.SyslogWin {
       Settings settings = Program.g_Settings;
       string[] geometry = settings.WindowGeometry.Split(',');
       if (geometry.Length == 4) {
+        int[] bounds = Array.ConvertAll(geometry, value => int.Parse(value, CultureInfo.InvariantCulture));
         this.StartPosition = FormStartPosition.Manual;
-        this.Bounds = new Rectangle(int.Parse(geometry[0], CultureInfo.InvariantCulture), int.Parse(geometry[1], CultureInfo.InvariantCulture),
-          int.Parse(geometry[2], CultureInfo.InvariantCulture), int.Parse(geometry[3], CultureInfo.InvariantCulture));
+        this.Bounds = new Rectangle(bounds[0], bounds[1], bounds[2], bounds[3]);
       }
       // The ratio is the height of the upper pane to the height of the lower pane.
       double ratio = settings.SplitterRatio;
