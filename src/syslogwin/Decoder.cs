@@ -28,6 +28,7 @@ namespace syslogwin {
                     error = 1;
                     return decoded;
                 }
+                int location = ba[idx] & 0x0F; // the location is in the low nibble of octet 3
                 // When bit 8 of the first octet is clear, an extension octet follows, so idx moves
                 // past it. The cause value is then read one octet further on at idx + 1.
                 if ((ba[idx] & 0x80) == 0x00)
@@ -94,10 +95,10 @@ namespace syslogwin {
                     default: decoded += "Unknown cause value"; break;
                 }
                 // The location text is added only for causes other than 16 and only when bits 2 to
-                // 4 of that same octet are not all zero. A value with no matching case adds
+                // 4 of the location are not all zero. A location with no matching case adds
                 // nothing.
-                if ((ba[idx + 1] & 0x7F) != 0x10 && (ba[idx + 1] & 0x0E) != 0)
-                    switch (ba[idx + 1] & 0x0F) {
+                if ((ba[idx + 1] & 0x7F) != 0x10 && (location & 0x0E) != 0)
+                    switch (location) {
                         case 2: decoded += ", Location: Public network serving local user"; break;
                         case 3: decoded += ", Location: Transit network"; break;
                         case 4: decoded += ", Location: Public network serving remote user"; break;
@@ -227,13 +228,13 @@ namespace syslogwin {
 
         /// <summary>
         /// Single-octet elements have bit 8 set, and the high nibble picks the kind. For shift, bit
-        /// 4 chooses locking over non-locking and the low three bits give the codeset.
+        /// 4 clear chooses locking over non-locking and the low three bits give the codeset.
         /// </summary>
         private string SingleByteIE(byte b) {
             switch (b & 0xF0) {
                 case 0x80: return "Reserved";
                 case 0x90:  // shift
-                    if ((b & 0x08) == 0x08)
+                    if ((b & 0x08) == 0)
                         return string.Format("Locking Shift to Codeset {0:d}", (byte)(b & 0x07));
                     else
                         return string.Format("Non Locking Shift to Codeset {0:d}", (byte)(b & 0x07));
@@ -482,7 +483,14 @@ namespace syslogwin {
                 len = 1;
             }
             else // multi byte information element
-                decstr = MultiByteIE(ba, idx, out len, ref error);
+                try {
+                    decstr = MultiByteIE(ba, idx, out len, ref error);
+                }
+                catch (IndexOutOfRangeException) { // the element states more bytes than are left
+                    decstr = " ";
+                    len = 0;
+                    error = 1;
+                }
 
             decoded = decstr;
             return len;
@@ -519,8 +527,8 @@ namespace syslogwin {
             }
             // Only call reference lengths of 0 to 2 are handled. A longer value gives an empty
             // list.
-            if (L2Len > 2) {
-                // msc not yet supported
+            if (L2Len > 2 || st.Length < L2Len * 3 + SkipLen + 6) {
+                // msc not yet supported; a frame that ends with its message type has no elements
                 return TheList;
             }
             // This skips the call reference bytes, then 6 more characters (the protocol
@@ -529,18 +537,19 @@ namespace syslogwin {
             string CppMessage = st.Substring(L2Len * 3 + SkipLen + 6);
 
             byte[] ba;
-            ba = new byte[CppMessage.Length / 3];
+            ba = new byte[(CppMessage.Length + 1) / 3];
             // Each byte is three characters. A final pair with no trailing separator still gets
-            // parsed because the loop stops at Length - 2.
-            for (i = 0; i < CppMessage.Length - 2; i += 3)
+            // parsed because the loop stops at Length - 1.
+            for (i = 0; i < CppMessage.Length - 1; i += 3)
                 ba[d++] = byte.Parse(CppMessage.Substring(i, 2), System.Globalization.NumberStyles.HexNumber);
 
             i = 0;
 
             while ((len = DecodeElement(ba, i, out decoded, ref errors)) > 0 && errors == 0) {
                 // Each element's column start and character width in the line are stored. For
-                // example, the second element at byte 4 with a length of 3 gives 36 and 8.
-                SelPos[n, 0] = i * 3 + 24;
+                // example, on a line with a one-byte call reference the second element at byte 4
+                // with a length of 3 gives 36 and 8.
+                SelPos[n, 0] = i * 3 + L2Len * 3 + SkipLen + 6;
                 SelPos[n, 1] = len * 3 - 1;
                 n++;
                 TheList.Add(decoded);

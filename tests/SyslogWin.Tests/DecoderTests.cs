@@ -74,11 +74,21 @@ namespace BrareMex.Syslog.SyslogWin.Tests {
     [InlineData("02 01 0A 02 08 01 01 05 6C 05 01 80 34 35 36 74 05 00 00 8F 37 38",
       " I(05/01) <01> SETUP|Calling party number: Unknown, User-provided \"456\"|Redirecting number: Unknown, User-provided, Redirecting Reason: CF unconditional \"78\"")]
     [InlineData("02 01 0A 02 08 01 01 05 70 09 81 31", " I(05/01) <01> SETUP|Called party number: Unknown|Packet Incomplete !")]
+    [InlineData("02 01 0A 02 08 01 01 05 04 03", " I(05/01) <01> SETUP| |Packet Incomplete !")]
     public void DecoderNamesFramesMessagesAndElements(string frame, string expected) {
       Program.g_Settings = new Settings();
       Program.g_Settings.Reload();
       Program.g_Settings.DecodeQ931 = true;
       Assert.Equal(expected.Split('|'), Lines(SyslogWin.decode("Rx " + frame)));
+    }
+
+    [Theory]
+    [InlineData("02 01 0A 02 08 01 81 5A 08 02 82 91", "Cause: User busy, Location: Public network serving local user")]
+    [InlineData("02 01 0A 02 08 01 01 05 96 9E ", "Locking Shift to Codeset 6|Non Locking Shift to Codeset 6")]
+    [InlineData("02 01 0A 02 08 01 01 05 04 03 ", " |Packet Incomplete !")]
+    [InlineData("02 01 0A 02 08 01 81 0F", "")]
+    public void OtherVersionsDecoderListsTheElements(string frame, string expected) {
+      Assert.Equal(expected.Split(new[] { '|' }, StringSplitOptions.RemoveEmptyEntries), new syslogwin.Decoder().ShowDecoded(frame, false).Cast<string>());
     }
 
     [Fact]

@@ -581,7 +581,17 @@ namespace BrareMex.Syslog.SyslogWin
             }
             else
             {
-                str = this.MultiByteIE(ba, idx, out num, ref error);
+                try
+                {
+                    str = this.MultiByteIE(ba, idx, out num, ref error);
+                }
+                catch (IndexOutOfRangeException)
+                {
+                    // An element that states more bytes than the frame holds is incomplete.
+                    str = " ";
+                    num = 0;
+                    error = 1;
+                }
             }
             decoded = str;
             return num;
@@ -630,7 +640,8 @@ namespace BrareMex.Syslog.SyslogWin
         /// <summary>
         /// len is the total element size: the identifier byte, the length byte and the contents.
         /// For example, a length byte of 3 gives len 5. It is 0 when the length byte lies past the
-        /// array, in which case the fixed-offset reads below throw to the caller.
+        /// array; a fixed-offset read below past the array then throws, and DecodeElement reports
+        /// the element as incomplete.
         /// </summary>
         private string MultiByteIE(byte[] ba, int idx, out int len, ref int error)
         {
@@ -933,7 +944,8 @@ namespace BrareMex.Syslog.SyslogWin
         /// <summary>
         /// Splits the layer-3 part of one frame into one line per information element. st holds hex
         /// pairs, with the call reference length at character 15 (12 for UI). It returns an empty
-        /// collection when that length is unreadable or above 2.
+        /// collection when that length is unreadable or above 2, or when the frame ends before its
+        /// elements.
         /// </summary>
         public StringCollection ShowDecoded(string st, bool isUI)
         {
@@ -959,7 +971,7 @@ namespace BrareMex.Syslog.SyslogWin
             {
                 return strings;
             }
-            if (num6 > 2)
+            if ((num6 > 2) || (st.Length < (((num6 * 3) + num5) + 6)))
             {
                 return strings;
             }
@@ -976,10 +988,10 @@ namespace BrareMex.Syslog.SyslogWin
             }
             for (num3 = 0; ((num = this.DecodeElement(buffer, num3, out str, ref error)) > 0) && (error == 0); num3 += num)
             {
-                // Converts the byte offset back to a character position in the hex text; 24 is a
-                // fixed base added to every start position. The width counts 3 characters per byte
-                // minus the final space.
-                this.SelPos[num2, 0] = (num3 * 3) + 24;
+                // Converts the byte offset back to a character position in the hex text, counted
+                // from where the elements start. The width counts 3 characters per byte minus the
+                // final space.
+                this.SelPos[num2, 0] = (num3 * 3) + ((num6 * 3) + num5) + 6;
                 this.SelPos[num2, 1] = (num * 3) - 1;
                 num2++;
                 strings.Add(str);

@@ -305,11 +305,7 @@ namespace BrareMex.Syslog.SyslogWin {
         Decoder decoder = new Decoder();
         string decoded = decoder.Decode(frame.Value);
         text.AppendLine(decoded);
-        try {
-          foreach (string element in decoder.ShowDecoded(frame.Value, decoded.StartsWith("UI"))) text.AppendLine(element);
-        } catch (ArgumentOutOfRangeException) {
-          // ShowDecoded reads past a frame that ends with its message type: it has no elements.
-        }
+        foreach (string element in decoder.ShowDecoded(frame.Value, decoded.StartsWith("UI"))) text.AppendLine(element);
       }
       int start = value.IndexOf('{');
       int end = value.LastIndexOf('}');
