@@ -18,15 +18,14 @@ namespace syslogwin
             Application.EnableVisualStyles();
             Application.SetCompatibleTextRenderingDefault(false);
 
+            AppDomain.CurrentDomain.UnhandledException += new UnhandledExceptionEventHandler(CurrentAppDomain_UnhandledException);
             // Registering an event-log source needs administrator rights; without them this
-            // throws, and the empty catch lets the app start anyway, but the crash handler below
-            // is then never attached.
+            // throws, and the empty catch lets the app start anyway, with the crash handler above
+            // attached.
             try
             {
                 if (!EventLog.SourceExists("syslogwin"))
                     EventLog.CreateEventSource("syslogwin", "Application");
-
-                AppDomain.CurrentDomain.UnhandledException += new UnhandledExceptionEventHandler(CurrentAppDomain_UnhandledException);
             }
             catch { }
 

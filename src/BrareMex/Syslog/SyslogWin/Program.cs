@@ -20,14 +20,13 @@ namespace BrareMex.Syslog.SyslogWin
             Application.EnableVisualStyles();
             Application.SetCompatibleTextRenderingDefault(false);
 
+            AppDomain.CurrentDomain.UnhandledException += new UnhandledExceptionEventHandler(CurrentAppDomain_UnhandledException);
             try
             {
-                // Registering the source needs administrator rights. Any failure here is ignored,
-                // and then the handler below is not registered either.
+                // Registering the source needs administrator rights. Any failure here is ignored;
+                // the handler above is registered either way.
                 if (!EventLog.SourceExists("syslogwin"))
                     EventLog.CreateEventSource("syslogwin", "Application");
-
-                AppDomain.CurrentDomain.UnhandledException += new UnhandledExceptionEventHandler(CurrentAppDomain_UnhandledException);
             }
             catch
             {
@@ -118,6 +117,10 @@ namespace BrareMex.Syslog.SyslogWin
             catch (Exception ex)
             {
                 Trace.WriteLine("Error: " + ex.Message);
+            }
+            finally
+            {
+                process.Dispose();
             }
         }
     }

@@ -87,9 +87,8 @@ namespace BrareMex.Syslog.SyslogWin {
 
     private void loadFromFile(string filePath) {
       try {
-        var reader = new StreamReader(filePath);
-        this.SearchList = Program.DeserializeJSon<List<SearchEntry>>(reader.ReadToEnd());
-        reader.Close();
+        using (var reader = new StreamReader(filePath))
+          this.SearchList = Program.DeserializeJSon<List<SearchEntry>>(reader.ReadToEnd());
       } catch {
         try {
           this.SearchList = Program.DeserializeJSon<List<SearchEntry>>(Resources.searchlist_json);

@@ -230,9 +230,8 @@ namespace BrareMex.Syslog.SyslogWin {
     private bool loadFromFile(string filePath) {
       bool result = true;
       try {
-        var reader = new StreamReader(filePath);
-        this.FilterList = Program.DeserializeJSon<List<RegExFilter>>(reader.ReadToEnd());
-        reader.Close();
+        using (var reader = new StreamReader(filePath))
+          this.FilterList = Program.DeserializeJSon<List<RegExFilter>>(reader.ReadToEnd());
       } catch {
         result = false;
         try {

@@ -429,9 +429,10 @@ namespace BrareMex.Syslog.SyslogWin
     {
       if (string.IsNullOrEmpty(sRegKeyName)) return (defaultvalue);
       object oTemp = null;
+      RegistryKey key = null;
       try
       {
-        RegistryKey key = Registry.CurrentUser.OpenSubKey(sHkcuKey);
+        key = Registry.CurrentUser.OpenSubKey(sHkcuKey);
 
         // If there is a problem with the hkcu key use the hklm key of 32 or 64 bit mode
         if (key != null)
@@ -444,6 +445,7 @@ namespace BrareMex.Syslog.SyslogWin
             return defaultvalue;
           }
           if (oTemp != null) return (oTemp);
+          key.Close();
         }
 
         if (key == null || oTemp == null)
@@ -488,6 +490,10 @@ namespace BrareMex.Syslog.SyslogWin
       catch (Exception ex)
       {
         ex.ToString();
+      }
+      finally
+      {
+        if (key != null) key.Close();
       }
 
       return (defaultvalue);
@@ -544,6 +550,7 @@ namespace BrareMex.Syslog.SyslogWin
             else
               key.SetValue(kvp.Key, kvp.Value.ToString());
           }
+          key.Close();
         }
       }
       catch (Exception ex)

@@ -109,7 +109,7 @@ namespace BrareMex.Syslog.SyslogWin {
       bool match = false;
 
       if (!this.ignore) {
-        if (this.useStringSearch && value.Length < 8192) {
+        if (this.useStringSearch) {
           if (this.caseSensitive) {
             if (value.IndexOf(this.searchString) >= 0) {
               match = true;
