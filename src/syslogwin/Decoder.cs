@@ -525,16 +525,17 @@ namespace syslogwin {
             catch {
                 return TheList;
             }
-            // Only call reference lengths of 0 to 2 are handled. A longer value gives an empty
-            // list.
-            if (L2Len > 2 || st.Length < L2Len * 3 + SkipLen + 6) {
-                // msc not yet supported; a frame that ends with its message type has no elements
-                return TheList;
-            }
             // This skips the call reference bytes, then 6 more characters (the protocol
             // discriminator and the message type), so the walk starts at the first element. For
             // example, with a UI line and length 1, the text starts at column 21.
-            string CppMessage = st.Substring(L2Len * 3 + SkipLen + 6);
+            int L3Start = L2Len * 3 + SkipLen + 6;
+            // Only call reference lengths of 0 to 2 are handled. A longer value gives an empty
+            // list.
+            if (L2Len > 2 || st.Length < L3Start) {
+                // msc not yet supported; a frame that ends with its message type has no elements
+                return TheList;
+            }
+            string CppMessage = st.Substring(L3Start);
 
             byte[] ba;
             ba = new byte[(CppMessage.Length + 1) / 3];
@@ -549,7 +550,7 @@ namespace syslogwin {
                 // Each element's column start and character width in the line are stored. For
                 // example, on a line with a one-byte call reference the second element at byte 4
                 // with a length of 3 gives 36 and 8.
-                SelPos[n, 0] = i * 3 + L2Len * 3 + SkipLen + 6;
+                SelPos[n, 0] = i * 3 + L3Start;
                 SelPos[n, 1] = len * 3 - 1;
                 n++;
                 TheList.Add(decoded);

@@ -971,14 +971,15 @@ namespace BrareMex.Syslog.SyslogWin
             {
                 return strings;
             }
-            if ((num6 > 2) || (st.Length < (((num6 * 3) + num5) + 6)))
-            {
-                return strings;
-            }
             // Skips the call reference length byte, the call reference bytes and the message type
             // byte (3 characters each). For example, with length 2 and offset 15 the elements
             // start at character 15 + 6 + 6 = 27.
-            string str2 = st.Substring(((num6 * 3) + num5) + 6);
+            int start = ((num6 * 3) + num5) + 6;
+            if ((num6 > 2) || (st.Length < start))
+            {
+                return strings;
+            }
+            string str2 = st.Substring(start);
             byte[] buffer = new byte[(str2.Length + 1) / 3];
             // Stops at Length - 1 so that a final pair with no trailing space is still parsed; a
             // trailing partial character is ignored.
@@ -991,7 +992,7 @@ namespace BrareMex.Syslog.SyslogWin
                 // Converts the byte offset back to a character position in the hex text, counted
                 // from where the elements start. The width counts 3 characters per byte minus the
                 // final space.
-                this.SelPos[num2, 0] = (num3 * 3) + ((num6 * 3) + num5) + 6;
+                this.SelPos[num2, 0] = (num3 * 3) + start;
                 this.SelPos[num2, 1] = (num * 3) - 1;
                 num2++;
                 strings.Add(str);
