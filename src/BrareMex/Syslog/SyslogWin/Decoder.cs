@@ -1,17 +1,9 @@
 namespace BrareMex.Syslog.SyslogWin
 {
-    using Microsoft.Win32;
     using System;
     using System.Collections.Specialized;
     using System.Globalization;
-    using System.Net.NetworkInformation;
-    using System.Net.Sockets;
-    using System.Runtime.CompilerServices;
-    using System.Runtime.InteropServices;
-    using System.ServiceProcess;
     using System.Text;
-    using System.Text.RegularExpressions;
-    using System.Windows.Forms;
 
     /// <summary>
     /// Decodes ISDN D-channel frames given as hex text with a space after each byte ("xx "), so

@@ -1,12 +1,6 @@
 namespace BrareMex.Syslog.SyslogWin
 {
-    using Microsoft.Win32;
     using System.IO;
-    using System.Net.NetworkInformation;
-    using System.Net.Sockets;
-    using System.Runtime.CompilerServices;
-    using System.ServiceProcess;
-    using System.Windows.Forms;
 
     /// <summary>
     /// Writes frames to a trace file that starts with the six ASCII bytes "EyeSDN". Each record is
