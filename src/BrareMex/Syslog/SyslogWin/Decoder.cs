@@ -393,7 +393,7 @@ namespace BrareMex.Syslog.SyslogWin
             error = 0;
             // This reads before the try, so an idx of 0 throws to the caller instead of setting
             // error.
-            bool flag = ba[idx - 1] == 0x74;
+            bool redirNumber = ba[idx - 1] == 0x74;
             try
             {
                 if (idx > ba.Length)
@@ -401,9 +401,9 @@ namespace BrareMex.Syslog.SyslogWin
                     error = 1;
                     return str;
                 }
-                // num starts as the content length. It drops by one for each extension octet
-                // consumed, so after the header num - 1 is the digit count.
-                int num = ba[idx++];
+                // len starts as the content length. It drops by one for each extension octet
+                // consumed, so after the header len - 1 is the digit count.
+                int len = ba[idx++];
                 switch ((ba[idx] & 0x70))
                 {
                     case 0:
@@ -437,7 +437,7 @@ namespace BrareMex.Syslog.SyslogWin
                 if ((ba[idx] & 0x80) == 0)
                 {
                     idx++;
-                    num--;
+                    len--;
                     if ((ba[idx] & 0x60) == 0x20)
                     {
                         str = str + ", Presentation-restricted";
@@ -450,12 +450,12 @@ namespace BrareMex.Syslog.SyslogWin
                     }
                 }
                 // A third header octet exists only when the previous octet also had bit 8 clear.
-                // Its reason is printed only for a redirecting number (flag).
+                // Its reason is printed only for a redirecting number (redirNumber).
                 if ((ba[idx] & 0x80) == 0)
                 {
                     idx++;
-                    num--;
-                    if (flag)
+                    len--;
+                    if (redirNumber)
                     {
                         str = str + ", Redirecting Reason: ";
                         switch ((ba[idx] & 15))
@@ -504,11 +504,11 @@ namespace BrareMex.Syslog.SyslogWin
                     }
                 }
                 // The digits start one byte after the last header octet. For example, length 5
-                // with one header octet and 4 digits gives num = 5, so num - 1 = 4 characters from
+                // with one header octet and 4 digits gives len = 5, so len - 1 = 4 characters from
                 // idx + 1.
-                if (num > 1)
+                if (len > 1)
                 {
-                    str = str + " \"" + Encoding.ASCII.GetString(ba, idx + 1, num - 1) + "\"";
+                    str = str + " \"" + Encoding.ASCII.GetString(ba, idx + 1, len - 1) + "\"";
                 }
             }
             catch
@@ -536,13 +536,13 @@ namespace BrareMex.Syslog.SyslogWin
                 }
                 for (int i = 0; i < ba[idx]; i++)
                 {
-                    int num2 = (i + idx) + 1;
-                    if (num2 >= ba.Length)
+                    int offset = (i + idx) + 1;
+                    if (offset >= ba.Length)
                     {
                         error = 1;
                         break;
                     }
-                    str = str + string.Format(" {0,2:X2}", ba[num2]);
+                    str = str + string.Format(" {0,2:X2}", ba[offset]);
                 }
             }
             catch
@@ -558,35 +558,33 @@ namespace BrareMex.Syslog.SyslogWin
         /// </summary>
         private int DecodeElement(byte[] ba, int idx, out string decoded, ref int error)
         {
-            int num;
-            string str;
+            int len;
             if (idx >= ba.GetLength(0))
             {
-                str = " ";
-                num = 0;
+                decoded = " ";
+                len = 0;
             }
             else if ((ba[idx] & 0x80) == 0x80)
             {
                 // Bit 8 set marks a single-octet element with no length byte.
-                str = this.SingleByteIE(ba[idx]);
-                num = 1;
+                decoded = this.SingleByteIE(ba[idx]);
+                len = 1;
             }
             else
             {
                 try
                 {
-                    str = this.MultiByteIE(ba, idx, out num, ref error);
+                    decoded = this.MultiByteIE(ba, idx, out len, ref error);
                 }
                 catch (IndexOutOfRangeException)
                 {
                     // An element that states more bytes than the frame holds is incomplete.
-                    str = " ";
-                    num = 0;
+                    decoded = " ";
+                    len = 0;
                     error = 1;
                 }
             }
-            decoded = str;
-            return num;
+            return len;
         }
 
         /// <summary>
@@ -658,8 +656,7 @@ namespace BrareMex.Syslog.SyslogWin
                     if (len >= 5)
                     {
                         str = "Bearer capability: ";
-                        int num = ba[idx + 2] & 0x1f;
-                        switch (num)
+                        switch (ba[idx + 2] & 0x1f)
                         {
                             case 0:
                                 {
@@ -707,8 +704,7 @@ namespace BrareMex.Syslog.SyslogWin
                     if ((len == 3) && ((ba[idx + 2] & 0x20) == 0))
                     {
                         str = "Channel Identification: ";
-                        int num5 = ba[idx + 2] & 3;
-                        switch (num5)
+                        switch (ba[idx + 2] & 3)
                         {
                             case 0:
                                 {
@@ -738,8 +734,8 @@ namespace BrareMex.Syslog.SyslogWin
                     if (((len >= 5) && ((ba[idx + 2] & 0x20) == 0x20)) && (ba[idx + 3] == 0x83))
                     {
                         str = "Channel Identification: #";
-                        int num6 = ba[idx + 4] & 0x3f;
-                        return (str + num6.ToString());
+                        int channel = ba[idx + 4] & 0x3f;
+                        return (str + channel.ToString());
                     }
                     return ("Channel identification:" + this.DumpMsg(ba, idx + 1, ref error));
 
@@ -752,8 +748,7 @@ namespace BrareMex.Syslog.SyslogWin
                     if (len == 4)
                     {
                         str = "Progress indicator: ";
-                        int num7 = ba[idx + 3] & 0x7f;
-                        switch (num7)
+                        switch (ba[idx + 3] & 0x7f)
                         {
                             case 1:
                                 {
@@ -893,8 +888,7 @@ namespace BrareMex.Syslog.SyslogWin
                             break;
                         }
                         str = "High layer compatibility: ";
-                        int num2 = ba[idx + 3] & 0x7f;
-                        switch (num2)
+                        switch (ba[idx + 3] & 0x7f)
                         {
                             case 1:
                                 {
@@ -941,23 +935,23 @@ namespace BrareMex.Syslog.SyslogWin
         /// </summary>
         public StringCollection ShowDecoded(string st, bool isUI)
         {
-            int num;
-            string str;
-            int num2 = 0;
-            int num3 = 0;
-            int num4 = 0;
+            int len;
+            string decoded;
+            int element = 0;
+            int i = 0;
+            int count = 0;
             StringCollection strings = new StringCollection();
             this.SelPos = new int[50, 2];
-            int num5 = 15;
-            int num6 = 0;
+            int skipLen = 15;
+            int crfLen = 0;
             int error = 0;
             if (isUI)
             {
-                num5 = 12;
+                skipLen = 12;
             }
             try
             {
-                num6 = byte.Parse(st.Substring(num5, 2), NumberStyles.HexNumber);
+                crfLen = byte.Parse(st.Substring(skipLen, 2), NumberStyles.HexNumber);
             }
             catch
             {
@@ -966,34 +960,34 @@ namespace BrareMex.Syslog.SyslogWin
             // Skips the call reference length byte, the call reference bytes and the message type
             // byte (3 characters each). For example, with length 2 and offset 15 the elements
             // start at character 15 + 6 + 6 = 27.
-            int start = ((num6 * 3) + num5) + 6;
-            if ((num6 > 2) || (st.Length < start))
+            int start = ((crfLen * 3) + skipLen) + 6;
+            if ((crfLen > 2) || (st.Length < start))
             {
                 return strings;
             }
-            string str2 = st.Substring(start);
-            byte[] buffer = new byte[(str2.Length + 1) / 3];
+            string elements = st.Substring(start);
+            byte[] buffer = new byte[(elements.Length + 1) / 3];
             // Stops at Length - 1 so that a final pair with no trailing space is still parsed; a
             // trailing partial character is ignored.
-            for (num3 = 0; num3 < (str2.Length - 1); num3 += 3)
+            for (i = 0; i < (elements.Length - 1); i += 3)
             {
-                buffer[num4++] = byte.Parse(str2.Substring(num3, 2), NumberStyles.HexNumber);
+                buffer[count++] = byte.Parse(elements.Substring(i, 2), NumberStyles.HexNumber);
             }
-            for (num3 = 0; ((num = this.DecodeElement(buffer, num3, out str, ref error)) > 0) && (error == 0); num3 += num)
+            for (i = 0; ((len = this.DecodeElement(buffer, i, out decoded, ref error)) > 0) && (error == 0); i += len)
             {
                 // Converts the byte offset back to a character position in the hex text, counted
                 // from where the elements start. The width counts 3 characters per byte minus the
                 // final space.
-                this.SelPos[num2, 0] = (num3 * 3) + start;
-                this.SelPos[num2, 1] = (num * 3) - 1;
-                num2++;
-                strings.Add(str);
+                this.SelPos[element, 0] = (i * 3) + start;
+                this.SelPos[element, 1] = (len * 3) - 1;
+                element++;
+                strings.Add(decoded);
             }
-            // str holds the partial text of the element that failed, so it is still listed before
-            // the marker.
+            // decoded holds the partial text of the element that failed, so it is still listed
+            // before the marker.
             if (error != 0)
             {
-                strings.Add(str);
+                strings.Add(decoded);
                 strings.Add("Packet Incomplete !");
             }
             return strings;
@@ -1001,56 +995,44 @@ namespace BrareMex.Syslog.SyslogWin
 
         public string Decode(string st)
         {
-            string str = this.GetBrace(st, true);
-            string str2 = this.GetBrace(st, false);
+            string openBrace = this.GetBrace(st, true);
+            string closeBrace = this.GetBrace(st, false);
             switch (this.ControlField(st))
             {
                 case eControlField.I:
-                    st = " I" + str + this.GetNS(st) + "/" + this.GetNR(st) + str2 + " " + this.GetMessageType(st, false);
-                    return st;
+                    return " I" + openBrace + this.GetNS(st) + "/" + this.GetNR(st) + closeBrace + " " + this.GetMessageType(st, false);
 
                 case eControlField.RR:
-                    st = "RR" + str + this.GetNR(st) + str2;
-                    return st;
+                    return "RR" + openBrace + this.GetNR(st) + closeBrace;
 
                 case eControlField.RNR:
-                    st = "RNR" + str + this.GetNR(st) + str2;
-                    return st;
+                    return "RNR" + openBrace + this.GetNR(st) + closeBrace;
 
                 case eControlField.REJ:
-                    st = "REJ" + str + this.GetNR(st) + str2;
-                    return st;
+                    return "REJ" + openBrace + this.GetNR(st) + closeBrace;
 
                 case eControlField.SABME:
-                    st = "SABME";
-                    return st;
+                    return "SABME";
 
                 case eControlField.DM:
-                    st = "DM";
-                    return st;
+                    return "DM";
 
                 case eControlField.UI:
-                    st = "UI" + str + this.GetNS(st) + "/" + this.GetNR(st) + str2 + " " + this.GetMessageType(st, true);
-                    return st;
+                    return "UI" + openBrace + this.GetNS(st) + "/" + this.GetNR(st) + closeBrace + " " + this.GetMessageType(st, true);
 
                 case eControlField.DISC:
-                    st = "DISC";
-                    return st;
+                    return "DISC";
 
                 case eControlField.UA:
-                    st = "UA";
-                    return st;
+                    return "UA";
 
                 case eControlField.FRMR:
-                    st = "FRMR";
-                    return st;
+                    return "FRMR";
 
                 case eControlField.XID:
-                    st = "XID";
-                    return st;
+                    return "XID";
             }
-            st = "?? Frame";
-            return st;
+            return "?? Frame";
         }
 
         /// <summary>
@@ -1059,7 +1041,7 @@ namespace BrareMex.Syslog.SyslogWin
         /// </summary>
         private string GetBrace(string st, bool start)
         {
-            byte num2;
+            byte ctrl;
             eControlField field = this.ControlField(st);
             if (field <= eControlField.REJ)
             {
@@ -1073,16 +1055,16 @@ namespace BrareMex.Syslog.SyslogWin
                 }
                 try
                 {
-                    byte num = byte.Parse(st.Substring(9, 2), NumberStyles.HexNumber);
+                    byte ctrl2 = byte.Parse(st.Substring(9, 2), NumberStyles.HexNumber);
                     if (start)
                     {
-                        if ((num & 0x01) == 0x01)
+                        if ((ctrl2 & 0x01) == 0x01)
                         {
                             return "[";
                         }
                         return "(";
                     }
-                    if ((num & 0x01) == 0x01)
+                    if ((ctrl2 & 0x01) == 0x01)
                     {
                         return "]";
                     }
@@ -1111,16 +1093,16 @@ namespace BrareMex.Syslog.SyslogWin
                 }
                 // Unlike the branch above there is no catch here, so a non-hex control byte throws
                 // to the caller.
-                num2 = byte.Parse(st.Substring(6, 2), NumberStyles.HexNumber);
+                ctrl = byte.Parse(st.Substring(6, 2), NumberStyles.HexNumber);
                 if (start)
                 {
-                    if ((num2 & 0x10) == 0x10)
+                    if ((ctrl & 0x10) == 0x10)
                     {
                         return "[";
                     }
                     return "(";
                 }
-                if ((num2 & 0x10) == 0x10)
+                if ((ctrl & 0x10) == 0x10)
                 {
                     return "]";
                 }
@@ -1136,25 +1118,25 @@ namespace BrareMex.Syslog.SyslogWin
         private string GetMessageType(string st, bool isUI)
         {
             string str;
-            int num = 15;
-            byte num2 = 0;
+            int skipLen = 15;
+            byte crfLen = 0;
             if (isUI)
             {
-                num = 12;
+                skipLen = 12;
             }
             try
             {
-                num2 = byte.Parse(st.Substring(num, 2), NumberStyles.HexNumber);
-                if (num2 == 1)
+                crfLen = byte.Parse(st.Substring(skipLen, 2), NumberStyles.HexNumber);
+                if (crfLen == 1)
                 {
-                    byte num3 = byte.Parse(st.Substring(num + 3, 2), NumberStyles.HexNumber);
-                    str = string.Format("<{0,2:X2}> ", num3 & 0x7f);
+                    byte callRef = byte.Parse(st.Substring(skipLen + 3, 2), NumberStyles.HexNumber);
+                    str = string.Format("<{0,2:X2}> ", callRef & 0x7f);
                 }
-                else if (num2 == 2)
+                else if (crfLen == 2)
                 {
-                    byte num4 = byte.Parse(st.Substring(num + 3, 2), NumberStyles.HexNumber);
-                    byte num5 = byte.Parse(st.Substring(num + 6, 2), NumberStyles.HexNumber);
-                    str = string.Format("<{0,2:X2}", num4 & 0x7f) + string.Format("{0,2:X2}> ", num5);
+                    byte callRef1 = byte.Parse(st.Substring(skipLen + 3, 2), NumberStyles.HexNumber);
+                    byte callRef2 = byte.Parse(st.Substring(skipLen + 6, 2), NumberStyles.HexNumber);
+                    str = string.Format("<{0,2:X2}", callRef1 & 0x7f) + string.Format("{0,2:X2}> ", callRef2);
                 }
                 else
                 {
@@ -1167,9 +1149,9 @@ namespace BrareMex.Syslog.SyslogWin
             }
             try
             {
-                // The message type sits after the length byte and num2 reference bytes. For
+                // The message type sits after the length byte and crfLen reference bytes. For
                 // example, with offset 15 and length 1 it is at character 21.
-                switch (byte.Parse(st.Substring(((num2 * 3) + num) + 3, 2), NumberStyles.HexNumber))
+                switch (byte.Parse(st.Substring(((crfLen * 3) + skipLen) + 3, 2), NumberStyles.HexNumber))
                 {
                     case 1:
                         return (str + "ALERT");
@@ -1287,8 +1269,8 @@ namespace BrareMex.Syslog.SyslogWin
             try
             {
                 // The high 7 bits of the first control byte hold the send sequence number.
-                byte num = (byte) (byte.Parse(st.Substring(6, 2), NumberStyles.HexNumber) >> 1);
-                return string.Format("{0,2:X2}", num);
+                byte ns = (byte) (byte.Parse(st.Substring(6, 2), NumberStyles.HexNumber) >> 1);
+                return string.Format("{0,2:X2}", ns);
             }
             catch
             {
@@ -1305,8 +1287,8 @@ namespace BrareMex.Syslog.SyslogWin
             try
             {
                 // The high 7 bits of the second control byte hold the receive sequence number.
-                byte num = (byte) (byte.Parse(st.Substring(9, 2), NumberStyles.HexNumber) >> 1);
-                string str = string.Format("{0,2:X2}", num);
+                byte nr = (byte) (byte.Parse(st.Substring(9, 2), NumberStyles.HexNumber) >> 1);
+                string str = string.Format("{0,2:X2}", nr);
                 if (str.StartsWith(" "))
                 {
                     return ("0" + str.Substring(1, 1));
@@ -1323,12 +1305,12 @@ namespace BrareMex.Syslog.SyslogWin
         {
             try
             {
-                byte num = byte.Parse(st.Substring(6, 2), NumberStyles.HexNumber);
-                if ((num & 1) == 0)
+                byte ctrl = byte.Parse(st.Substring(6, 2), NumberStyles.HexNumber);
+                if ((ctrl & 1) == 0)
                 {
                     return eControlField.I;
                 }
-                switch ((num & 239))
+                switch ((ctrl & 239))
                 {
                     case 1:
                         return eControlField.RR;
