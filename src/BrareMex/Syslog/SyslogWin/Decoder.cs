@@ -130,7 +130,7 @@ namespace BrareMex.Syslog.SyslogWin
                             str = str + "facility rejected";
                             break;
                         }
-                    case 30:
+                    case 0x1e:
                         {
                             str = str + "Response to status enquiry";
                             break;
@@ -185,7 +185,7 @@ namespace BrareMex.Syslog.SyslogWin
                             str = str + "Quality of service unavailable";
                             break;
                         }
-                    case 50:
+                    case 0x32:
                         {
                             str = str + "Requested facility not subscribed";
                             break;
@@ -230,7 +230,7 @@ namespace BrareMex.Syslog.SyslogWin
                             str = str + "Requested facility not implemented";
                             break;
                         }
-                    case 70:
+                    case 0x46:
                         {
                             str = str + "Only restricted digital information bearer capability is available";
                             break;
@@ -305,7 +305,7 @@ namespace BrareMex.Syslog.SyslogWin
                             str = str + "Information element nonexistent or not implemented";
                             break;
                         }
-                    case 100:
+                    case 0x64:
                         {
                             str = str + "Invalid information element contents";
                             break;
@@ -695,7 +695,7 @@ namespace BrareMex.Syslog.SyslogWin
                 case 0x10:
                     return ("Call identity:" + this.DumpMsg(ba, idx + 1, ref error));
 
-                case 20:
+                case 0x14:
                     return ("Call state:" + this.DumpMsg(ba, idx + 1, ref error));
 
                 case 0x18:
@@ -742,7 +742,7 @@ namespace BrareMex.Syslog.SyslogWin
                 case 0x1c:
                     return ("Facility:" + this.DumpMsg(ba, idx + 1, ref error));
 
-                case 30:
+                case 0x1e:
                     // The two-byte form is shown as text. The description is in the low 7 bits of
                     // the second content byte.
                     if (len == 4)
@@ -791,7 +791,7 @@ namespace BrareMex.Syslog.SyslogWin
                 case 0x27:
                     return ("Notification indicator:" + this.DumpMsg(ba, idx + 1, ref error));
 
-                case 40:
+                case 0x28:
                     return ("Display:" + this.DumpMsg(ba, idx + 1, ref error));
 
                 case 0x29:
@@ -799,18 +799,18 @@ namespace BrareMex.Syslog.SyslogWin
                     // no seconds. Each byte is printed as a decimal number.
                     if (len == 8)
                     {
-                        return string.Format("Date/time: {0:D2}-{1:D2}-{2:D2} {3:D2}:{4:D2}:{5:D2}", new object[] { ba[idx + 2], ba[idx + 3], ba[idx + 4], ba[idx + 5], ba[idx + 6], ba[idx + 7] });
+                        return string.Format("Date/time: {0:D2}-{1:D2}-{2:D2} {3:D2}:{4:D2}:{5:D2}", ba[idx + 2], ba[idx + 3], ba[idx + 4], ba[idx + 5], ba[idx + 6], ba[idx + 7]);
                     }
                     if (len == 7)
                     {
-                        return string.Format("Date/time: {0:D2}-{1:D2}-{2:D2} {3:D2}:{4:D2}", new object[] { ba[idx + 2], ba[idx + 3], ba[idx + 4], ba[idx + 5], ba[idx + 6] });
+                        return string.Format("Date/time: {0:D2}-{1:D2}-{2:D2} {3:D2}:{4:D2}", ba[idx + 2], ba[idx + 3], ba[idx + 4], ba[idx + 5], ba[idx + 6]);
                     }
                     return ("Date/time:" + this.DumpMsg(ba, idx + 1, ref error));
 
                 case 0x2c:
                     return ("Keypad facility:" + this.DumpMsg(ba, idx + 1, ref error));
 
-                case 50:
+                case 0x32:
                     return ("Information Request:" + this.DumpMsg(ba, idx + 1, ref error));
 
                 case 0x34:
@@ -840,7 +840,7 @@ namespace BrareMex.Syslog.SyslogWin
                 case 0x45:
                     return ("Packet layer window size:" + this.DumpMsg(ba, idx + 1, ref error));
 
-                case 70:
+                case 0x46:
                     return ("Packet size:" + this.DumpMsg(ba, idx + 1, ref error));
 
                 case 0x47:
@@ -870,7 +870,7 @@ namespace BrareMex.Syslog.SyslogWin
                 case 0x76:
                     return ("Redirection Number:" + this.DumpMsg(ba, idx + 1, ref error));
 
-                case 120:
+                case 0x78:
                     return ("Transit network selection:" + this.DumpMsg(ba, idx + 1, ref error));
 
                 case 0x79:
@@ -1192,7 +1192,7 @@ namespace BrareMex.Syslog.SyslogWin
                     case 0x26:
                         return (str + "RESUME");
 
-                    case 40:
+                    case 0x28:
                         return (str + "HOLD ACKNOWLEDGE");
 
                     case 0x2d:
@@ -1216,7 +1216,7 @@ namespace BrareMex.Syslog.SyslogWin
                     case 0x45:
                         return (str + "DISCONNECT");
 
-                    case 70:
+                    case 0x46:
                         return (str + "RESTART");
 
                     case 0x4d:
@@ -1225,7 +1225,7 @@ namespace BrareMex.Syslog.SyslogWin
                     case 0x4e:
                         return (str + "RESTART ACKNOWLEDGE");
 
-                    case 90:
+                    case 0x5a:
                         return (str + "RELEASE COMPLETE");
 
                     case 0x60:
@@ -1234,10 +1234,10 @@ namespace BrareMex.Syslog.SyslogWin
                     case 0x62:
                         return (str + "FACILITY");
 
-                    case 100:
+                    case 0x64:
                         return (str + "REGISTER");
 
-                    case 110:
+                    case 0x6e:
                         return (str + "NOTIFY");
 
                     case 0x75:
