@@ -41,7 +41,7 @@ namespace BrareMex.Syslog.SyslogWin
         /// </summary>
         public int dump(int channel, ulong secs, int usecs, bool rx, int len, byte[] buf)
         {
-            int num = 0;
+            int result;
             header header = new header();
             header.channel = channel;
             header.usecs = usecs;
@@ -58,13 +58,13 @@ namespace BrareMex.Syslog.SyslogWin
             {
                 return -1;
             }
-            num = this.writeHeader(header);
-            if (num >= 0)
+            result = this.writeHeader(header);
+            if (result >= 0)
             {
-                num = this.writeEsc(buf, len);
-                if (num < 0)
+                result = this.writeEsc(buf, len);
+                if (result < 0)
                 {
-                    return num;
+                    return result;
                 }
                 try
                 {
@@ -72,10 +72,10 @@ namespace BrareMex.Syslog.SyslogWin
                 }
                 catch
                 {
-                    num = -1;
+                    result = -1;
                 }
             }
-            return num;
+            return result;
         }
 
         private int writeEsc(byte[] buf, int len)
@@ -84,15 +84,15 @@ namespace BrareMex.Syslog.SyslogWin
             {
                 for (int i = 0; i < len; i++)
                 {
-                    byte num2 = buf[i];
+                    byte b = buf[i];
                     // 0xFF and 0xFE are stored as 0xFE followed by the value minus 2, so 0xFF
                     // becomes FE FD and 0xFE becomes FE FC.
-                    if ((num2 == 0xff) || (num2 == 0xfe))
+                    if ((b == 0xff) || (b == 0xfe))
                     {
                         this.writer.Write((byte) 0xfe);
-                        num2 = (byte) (num2 - 2);
+                        b = (byte) (b - 2);
                     }
-                    this.writer.Write(num2);
+                    this.writer.Write(b);
                 }
             }
             catch
@@ -111,17 +111,17 @@ namespace BrareMex.Syslog.SyslogWin
         {
             byte[] buf = new byte[12];
             uint secs = (uint) (header.secs & 0xffffffffL);
-            buf[0] = (byte) (((uint) (header.usecs & 0xff0000)) >> 0x10);
-            buf[1] = (byte) (((uint) (header.usecs & 0xff00)) >> 8);
+            buf[0] = (byte) ((header.usecs & 0xff0000) >> 16);
+            buf[1] = (byte) ((header.usecs & 0xff00) >> 8);
             buf[2] = (byte) (header.usecs & 0xff);
             buf[3] = 0;
-            buf[4] = (byte) ((secs & 0xff000000) >> 0x18);
-            buf[5] = (byte) ((secs & 0xff0000) >> 0x10);
+            buf[4] = (byte) ((secs & 0xff000000) >> 24);
+            buf[5] = (byte) ((secs & 0xff0000) >> 16);
             buf[6] = (byte) ((secs & 0xff00) >> 8);
             buf[7] = (byte) (secs & 0xff);
             buf[8] = (byte) header.channel;
             buf[9] = (byte) header.origin;
-            buf[10] = (byte) (((uint) (header.size & 0xff00)) >> 8);
+            buf[10] = (byte) ((header.size & 0xff00) >> 8);
             buf[11] = (byte) (header.size & 0xff);
             return this.writeEsc(buf, 12);
         }
