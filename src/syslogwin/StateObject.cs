@@ -24,7 +24,7 @@ namespace syslogwin {
 
     // colorize descriptor
     public class regexColorizeEntry {
-        public System.Drawing.Color forgroundColor;
+        public System.Drawing.Color foregroundColor;
         public System.Drawing.Color backgroundColor;
         public string searchString;
         public System.Text.RegularExpressions.Regex regex;
@@ -36,13 +36,13 @@ namespace syslogwin {
         public bool caseSensitive = true;
         public int offset = 3;
 
-        public regexColorizeEntry(System.Drawing.Color forgroundColor, System.Drawing.Color backgroundColor, string searchString, bool cs = true, bool forceRegEx = false) {
-            this.forgroundColor = forgroundColor;
+        public regexColorizeEntry(System.Drawing.Color foregroundColor, System.Drawing.Color backgroundColor, string searchString, bool cs = true, bool forceRegEx = false) {
+            this.foregroundColor = foregroundColor;
             this.backgroundColor = backgroundColor;
             this.searchString = searchString;
             this.caseSensitive = cs;
             // The brushes are created once per rule and kept in fields for drawing.
-            this.foregroundBrush = new System.Drawing.SolidBrush(forgroundColor);
+            this.foregroundBrush = new System.Drawing.SolidBrush(foregroundColor);
             this.backgroundBrush = new System.Drawing.SolidBrush(backgroundColor);
 
             System.Text.RegularExpressions.Regex decimalPattern = new System.Text.RegularExpressions.Regex(@"^\+[0-9]+$", System.Text.RegularExpressions.RegexOptions.Compiled);

@@ -222,11 +222,11 @@ namespace BrareMex.Syslog.SyslogWin {
     /// </summary>
     private void colorize(line l) {
       if (!this.search.ignore && this.search.isMatching(l.value) != this.search.invert) {
-        l.foregroundColor = this.search.forgroundColor;
+        l.foregroundColor = this.search.foregroundColor;
         l.foregroundBrush = this.search.foregroundBrush;
         l.backgroundColor = this.search.backgroundColor;
         l.backgroundBrush = this.search.backgroundBrush;
-        this.listBoxMatches.Items.Add(new line(this.search.forgroundColor, this.search.foregroundBrush, this.search.backgroundColor,
+        this.listBoxMatches.Items.Add(new line(this.search.foregroundColor, this.search.foregroundBrush, this.search.backgroundColor,
           this.search.backgroundBrush, l.value, l.reference, this.search.offset));
       } else {
         l.foregroundColor = this.listBoxAll.ForeColor;

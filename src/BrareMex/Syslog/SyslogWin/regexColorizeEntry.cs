@@ -5,7 +5,7 @@ using System.Diagnostics;
 
 namespace BrareMex.Syslog.SyslogWin {
   public class regexColorizeEntry {
-    public Color forgroundColor;
+    public Color foregroundColor;
     public Color backgroundColor;
     public String searchString;
     public Regex regex;
@@ -17,12 +17,12 @@ namespace BrareMex.Syslog.SyslogWin {
     public SolidBrush backgroundBrush;
     public int offset = 3;
 
-    public regexColorizeEntry(Color forgroundColor, Color backgroundColor, String searchString, bool cs = true, bool forceRegEx = false) {
-      this.forgroundColor = forgroundColor;
+    public regexColorizeEntry(Color foregroundColor, Color backgroundColor, String searchString, bool cs = true, bool forceRegEx = false) {
+      this.foregroundColor = foregroundColor;
       this.backgroundColor = backgroundColor;
       this.searchString = searchString;
       this.caseSensitive = cs;
-      this.foregroundBrush = new SolidBrush(forgroundColor);
+      this.foregroundBrush = new SolidBrush(foregroundColor);
       this.backgroundBrush = new SolidBrush(backgroundColor);
 
       var regexOffsetTest = new Regex(@"^\+[0-9]+$", RegexOptions.Compiled);
