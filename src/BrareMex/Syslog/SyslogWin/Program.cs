@@ -12,7 +12,7 @@ namespace BrareMex.Syslog.SyslogWin
         internal static Settings g_Settings;
 
         /// <summary>
-        /// Der Haupteinstiegspunkt for die Anwendung.
+        /// The main entry point for the application.
         /// </summary>
         [STAThread]
         private static void Main()
@@ -57,10 +57,10 @@ namespace BrareMex.Syslog.SyslogWin
 
         public static T DeserializeJSon<T>(string jsonString)
         {
-            DataContractJsonSerializer r = new DataContractJsonSerializer(typeof(T));
+            DataContractJsonSerializer serializer = new DataContractJsonSerializer(typeof(T));
             // The string is encoded as UTF-8, matching SerializeJSon.
             MemoryStream stream = new MemoryStream(Encoding.UTF8.GetBytes(jsonString));
-            return (T)r.ReadObject(stream);
+            return (T)serializer.ReadObject(stream);
         }
 
         public static string SerializeJSon<T>(T t)
