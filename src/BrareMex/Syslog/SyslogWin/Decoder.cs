@@ -53,7 +53,7 @@ namespace BrareMex.Syslog.SyslogWin
                 {
                     idx++;
                 }
-                switch ((ba[idx + 1] & 0x7f))
+                switch (ba[idx + 1] & 0x7f)
                 {
                     case 1:
                         {
@@ -404,7 +404,7 @@ namespace BrareMex.Syslog.SyslogWin
                 // len starts as the content length. It drops by one for each extension octet
                 // consumed, so after the header len - 1 is the digit count.
                 int len = ba[idx++];
-                switch ((ba[idx] & 0x70))
+                switch (ba[idx] & 0x70)
                 {
                     case 0:
                         {
@@ -458,7 +458,7 @@ namespace BrareMex.Syslog.SyslogWin
                     if (redirNumber)
                     {
                         str = str + ", Redirecting Reason: ";
-                        switch ((ba[idx] & 15))
+                        switch (ba[idx] & 15)
                         {
                             case 0:
                                 {
@@ -593,7 +593,7 @@ namespace BrareMex.Syslog.SyslogWin
         /// </summary>
         private string SingleByteIE(byte b)
         {
-            switch ((b & 0xf0))
+            switch (b & 0xf0)
             {
                 case 0x80:
                     return "Reserved";
@@ -1310,7 +1310,7 @@ namespace BrareMex.Syslog.SyslogWin
                 {
                     return eControlField.I;
                 }
-                switch ((ctrl & 239))
+                switch (ctrl & 0xef)
                 {
                     case 1:
                         return eControlField.RR;
@@ -1327,19 +1327,19 @@ namespace BrareMex.Syslog.SyslogWin
                     case 15:
                         return eControlField.DM;
 
-                    case 67:
+                    case 0x43:
                         return eControlField.DISC;
 
-                    case 99:
+                    case 0x63:
                         return eControlField.UA;
 
-                    case 111:
+                    case 0x6f:
                         return eControlField.SABME;
 
-                    case 135:
+                    case 0x87:
                         return eControlField.FRMR;
 
-                    case 175:
+                    case 0xaf:
                         return eControlField.XID;
                 }
                 return eControlField.INVALID;
