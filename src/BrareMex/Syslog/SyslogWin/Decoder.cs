@@ -892,27 +892,22 @@ namespace BrareMex.Syslog.SyslogWin
                         {
                             case 1:
                                 {
-                                    str = str + "Telephony";
-                                    return str;
+                                    return str + "Telephony";
                                 }
                             case 4:
                                 {
-                                    str = str + "Fax Group 2/3";
-                                    return str;
+                                    return str + "Fax Group 2/3";
                                 }
                             case 0x21:
                                 {
-                                    str = str + "Fax Group 4 Class I";
-                                    return str;
+                                    return str + "Fax Group 4 Class I";
                                 }
                             case 0x24:
                                 {
-                                    str = str + "Fax Group 4 Class II and III";
-                                    return str;
+                                    return str + "Fax Group 4 Class II and III";
                                 }
                         }
-                        str = str + "Something very exotic...";
-                        return str;
+                        return str + "Something very exotic...";
                     }
                 case 0x7e:
                     return ("User-user:" + this.DumpMsg(ba, idx + 1, ref error));
